@@ -1,0 +1,14 @@
+namespace Business.Enum
+{
+    /// <summary>
+    /// Values follow declaration order, Root being 0.
+    /// </summary>
+    public enum MMNodeType
+    {
+        Root,
+        Main,
+        Normal,
+        Label,
+        Image,
+    }
+}
