@@ -510,12 +510,12 @@ namespace Business.BusinessModel
         }
 
         /// <summary>
-        /// true when either end has a cap other than Default.
+        /// true when either end has a cap other than Null.
         /// </summary>
         public bool IsCustomCapType()
         {
-            if ((int)FrontLineCap != (int) LineCapType.Default) return true;
-            if ((int)EndLineCap != (int)LineCapType.Default) return true;
+            if ((int)FrontLineCap != (int) LineCapType.Null) return true;
+            if ((int)EndLineCap != (int)LineCapType.Null) return true;
             return false;
         }
 
@@ -554,13 +554,13 @@ namespace Business.BusinessModel
 
 
         /// <summary>
-        /// 判断起始点或结束点是否是非中心点
+        /// 判断起始点或结束点是否是非自动计算的位置
         /// </summary>
         /// <returns></returns>
         public bool IsCustomPosType()
         {
-            if ((int)FrontLinePos != (int)PointInNodeType.Center) return true;
-            if ((int)EndLinePos != (int)PointInNodeType.Center) return true;
+            if ((int)FrontLinePos != (int)PointInNodeType.Auto) return true;
+            if ((int)EndLinePos != (int)PointInNodeType.Auto) return true;
             return false;
         }
 
@@ -894,11 +894,11 @@ namespace Business.BusinessModel
         }
 
         /// <summary>
-        /// Unknow and Center both count as the default alignment.
+        /// Unknown and Center both count as the default alignment.
         /// </summary>
         public bool IsCustomAlignment()
         {
-            if (alignment == MMTextAlignment.Unknow || alignment == MMTextAlignment.Center) return false;
+            if (alignment == MMTextAlignment.Unknown || alignment == MMTextAlignment.Center) return false;
             else return true;
         }
 
@@ -1644,9 +1644,10 @@ namespace Business.BusinessModel
             {
                 if (NodeType == MMNodeType.Label)
                 {
-                    // The first recorded type is kept. Converting again leaves OldNodeType as it
-                    // was, so a rollback can still find Label.
-                    if (OldNodeType == MMNodeType.Unknown)
+                    // The first recorded type is kept: Root, the zero value, marks none recorded.
+                    // Converting again leaves OldNodeType as it was, so a rollback can still find
+                    // Label.
+                    if (OldNodeType == MMNodeType.Root)
                     {
                         OldNodeType = NodeType;
                     }
@@ -1729,10 +1730,10 @@ namespace Business.BusinessModel
                 int imageSize = 1024 * 1024 * imageMaxSize;
                 if (bytes.Length > imageSize)
                 {
-                    // Keep ImageMaxSize at 20 or below. From 21 up, imageSize * 100 is past int
-                    // range. The quality only scales with the ratio, so the output is not
+                    // Computed in long, since imageSize * 100 is past int range from ImageMaxSize
+                    // 21 up. The quality only scales with the ratio, so the output is not
                     // guaranteed to fit the limit.
-                    int percentSize = imageSize * 100 / bytes.Length;
+                    int percentSize = (int)((long)imageSize * 100 / bytes.Length);
                     return CompressImage(ByteToBitmap(bytes), percentSize);
                 }
                 else
@@ -1845,12 +1846,12 @@ namespace Business.BusinessModel
         /// <param name="node"></param>
         public void DataUpdate(NodeModel node)
         {
-            // Copies every public property value by reflection. Reference values, including the
+            // Copies every writable public property value by reflection. Reference values, including the
             // collections, end up shared, not duplicated. Each setter runs, so change notices fire
             // as if the properties were set one by one. A null source does nothing.
             if (node != null)
             {
-                var infos = typeof(NodeModel).GetProperties();
+                var infos = typeof(NodeModel).GetProperties().Where(p => p.CanWrite);
                 foreach (System.Reflection.PropertyInfo info in infos)
                 {
                     info.SetValue(this, info.GetValue(node));

@@ -27,10 +27,9 @@ namespace Business.BusinessModel.Test
             bool isOut = true;
             while (isOut)
             {
-                // Next(1, Count-1) excludes index 0 and the last index, so the list needs at least
-                // three maps or Next throws; the loop repeats until it picks a map that has a
-                // parent.
-                int index = new Random(GetRandomSeed()).Next(1, mapModelList.Count-1);
+                // Next(1, Count) excludes index 0, the root map, so the list needs at least two
+                // maps or Next throws; the loop repeats until it picks a map that has a parent.
+                int index = new Random(GetRandomSeed()).Next(1, mapModelList.Count);
                 MapModel mapModel = mapModelList[index];
                 if (mapModel.ParentFileModel != null)
                 {
@@ -351,9 +350,8 @@ namespace Business.BusinessModel.Test
                 int count = new Random(GetRandomSeed()).Next(0, 20);
                 if (count % 2 == 0)
                 {
-                    // The upper bound of Next is exclusive, so Count - 1 never picks the last
-                    // string.
-                    count = new Random(GetRandomSeed()).Next(0, NodeStrings.Count - 1);
+                    // The upper bound of Next is exclusive, so Count lets it pick the last string.
+                    count = new Random(GetRandomSeed()).Next(0, NodeStrings.Count);
                     nodeString = NodeStrings[count];
                 }
                 else

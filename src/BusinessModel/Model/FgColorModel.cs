@@ -1,0 +1,14 @@
+namespace Business.BusinessModel.Model
+{
+    /// <summary>
+    /// A text colour over a run of a node's text.
+    /// </summary>
+    public class FgColorModel
+    {
+        public int Start { get; set; }
+
+        public int Length { get; set; }
+
+        public string Color { get; set; }
+    }
+}

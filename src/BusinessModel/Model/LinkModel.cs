@@ -1,0 +1,7 @@
+namespace Business.BusinessModel.Model
+{
+    public class LinkModel
+    {
+        public string Url { get; set; }
+    }
+}

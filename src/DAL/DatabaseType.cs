@@ -1,0 +1,7 @@
+namespace DAL
+{
+    public enum DatabaseType
+    {
+        RealDatabase,
+    }
+}
