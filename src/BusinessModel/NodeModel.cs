@@ -1615,12 +1615,13 @@ namespace Business.BusinessModel
                 {
                     // The same ImageMaxSize megabyte limit as CompressBytesToLessThanOneMB.
                     // Oversized content is replaced in ContentImage by its compressed form, so the
-                    // node keeps the smaller bytes afterwards.
+                    // node keeps the smaller bytes afterwards; if compression fails, it keeps the
+                    // original bytes.
                     int imageMaxSize = Convert.ToInt32(System.Configuration.ConfigurationManager.AppSettings["ImageMaxSize"]);
                     int imageSize = 1024 * 1024 * imageMaxSize;
                     if (ContentImage.Length > imageSize)
                     {
-                        ContentImage = CompressBytesToLessThanOneMB(ContentImage);
+                        ContentImage = CompressBytesToLessThanOneMB(ContentImage) ?? ContentImage;
                         System.IO.File.WriteAllBytes(targetPath, ContentImage);
                     }
                     System.IO.File.WriteAllBytes(targetPath, ContentImage);
@@ -1734,7 +1735,10 @@ namespace Business.BusinessModel
                     // 21 up. The quality only scales with the ratio, so the output is not
                     // guaranteed to fit the limit.
                     int percentSize = (int)((long)imageSize * 100 / bytes.Length);
-                    return CompressImage(ByteToBitmap(bytes), percentSize);
+                    using (Bitmap bitmap = ByteToBitmap(bytes))
+                    {
+                        return CompressImage(bitmap, percentSize);
+                    }
                 }
                 else
                 {
@@ -1862,7 +1866,7 @@ namespace Business.BusinessModel
         /// <summary>
         /// Deep-copies the SubNodeModels tree: each child is copied recursively and re-parented to
         /// the new node. Other collections and references come over through DataUpdate and stay
-        /// shared with this node. Returns null if anything throws.
+        /// shared with this node. Returns null, after logging, if anything throws.
         /// </summary>
         public NodeModel CopyInstance()
         {
@@ -1890,7 +1894,10 @@ namespace Business.BusinessModel
                 }
                 return node;
             }
-            catch (Exception) { }
+            catch (Exception e)
+            {
+                Infrastucture.Logger.LogException("复制节点出错", e);
+            }
             return null;
         }
 

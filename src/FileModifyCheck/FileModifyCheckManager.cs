@@ -784,7 +784,7 @@ namespace Business.FileModifyCheck
             }
 
             //子脑图修改
-            if (nodeModel.NodeType != MMNodeType.Image || nodeModel.NodeType != MMNodeType.Label)
+            if (nodeModel.NodeType != MMNodeType.Image && nodeModel.NodeType != MMNodeType.Label)
             {
                 if ((nodeModel.ContentMapModels?.Count) != (modifiedNode.ContentMapModels?.Count))
                 {

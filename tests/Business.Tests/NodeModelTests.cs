@@ -116,6 +116,10 @@ namespace Business.Tests
             Assert.Equal(MMTextAlignment.Left, label.Alignment);
             Assert.Equal(MMNodeType.Normal, normal.NodeType);
             Assert.Empty(main.RollBackLabelToNormalNodeConvert());
+
+            Assert.Equal(new[] { label, subLabel }, main.ConvertAllLabelToNormalNode());
+            Assert.Equal(new[] { label, subLabel }, main.RollBackLabelToNormalNodeConvert());
+            Assert.Equal(MMNodeType.Label, subLabel.NodeType);
         }
 
         [Fact]

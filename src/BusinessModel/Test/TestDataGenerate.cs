@@ -104,7 +104,7 @@ namespace Business.BusinessModel.Test
                 }
             }
             // Depth is the number of ancestors; recursion continues while fewer than 4, so the
-            // chain stops at about five levels.
+            // chain stops at about five levels. It also stops under an Item, which gives no map.
             int level = 0;
             MapModel currentMap = parentMap;
             while (currentMap != null)
@@ -112,7 +112,7 @@ namespace Business.BusinessModel.Test
                 ++level;
                 currentMap = currentMap.ParentFileModel;
             }
-            if (level < 4)
+            if (level < 4 && mapModel != null)
             {
                 GenerateTestMapModel(mapModel, workSpaceModel);
             }
@@ -393,8 +393,10 @@ namespace Business.BusinessModel.Test
         private static int GetRandomSeed()
         {
             byte[] bytes = new byte[4];
-            System.Security.Cryptography.RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider();
-            rng.GetBytes(bytes);
+            using (System.Security.Cryptography.RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider())
+            {
+                rng.GetBytes(bytes);
+            }
             // The seed may be negative; the Random constructor accepts any int.
             return BitConverter.ToInt32(bytes, 0);
         }
