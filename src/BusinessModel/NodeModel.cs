@@ -19,7 +19,6 @@ namespace Business.BusinessModel
 {
     public class NodeModel : MMNodeBase, INotifyPropertyChanged
     {
-        private string _mapIdentifier;
         public List<FlowChartLineModel> LinesData
         {
             get { return _linesData; }
@@ -370,15 +369,15 @@ namespace Business.BusinessModel
         {
             get
             {
-                return _mapIdentifier;
+                return mapIdentifier;
             }
             // Setting this pushes the value down through SubNodeModels. Each child's own setter
             // continues the cascade, so the whole branch gets the same map ID.
             set
             {
-                if (_mapIdentifier != value)
+                if (mapIdentifier != value)
                 {
-                    _mapIdentifier = value;
+                    mapIdentifier = value;
                     if (SubNodeModels != null && SubNodeModels.Count > 0)
                     {
                         foreach (NodeModel node in SubNodeModels)
