@@ -513,8 +513,8 @@ namespace Business.BusinessModel
         /// </summary>
         public bool IsCustomCapType()
         {
-            if ((int)FrontLineCap != (int) LineCapType.Null) return true;
-            if ((int)EndLineCap != (int)LineCapType.Null) return true;
+            if (FrontLineCap != LineCapType.Null) return true;
+            if (EndLineCap != LineCapType.Null) return true;
             return false;
         }
 
@@ -558,8 +558,8 @@ namespace Business.BusinessModel
         /// <returns></returns>
         public bool IsCustomPosType()
         {
-            if ((int)FrontLinePos != (int)PointInNodeType.Auto) return true;
-            if ((int)EndLinePos != (int)PointInNodeType.Auto) return true;
+            if (FrontLinePos != PointInNodeType.Auto) return true;
+            if (EndLinePos != PointInNodeType.Auto) return true;
             return false;
         }
 
