@@ -200,13 +200,11 @@ namespace Business.BusinessModel
                 var pts = lineModel.offSet;
                 var count = pts.Count;
                 var portFromType = (PointInNodeType)pts[0];
-                var portToType = (PointInNodeType)pts[1];
 
 
-                var isBothVertical = (portFromType == PointInNodeType.Top || portFromType == PointInNodeType.Bottom);
-                var isBothHorizontal = (portToType == PointInNodeType.Top || portToType == PointInNodeType.Bottom);
+                var isFromPortVertical = (portFromType == PointInNodeType.Top || portFromType == PointInNodeType.Bottom);
 
-                bool isVertical = !isBothVertical;
+                bool isVertical = !isFromPortVertical;
 
                 //从offSet[2]开始，offSet[2]为线段（起点和xy偏差，相对表位置）；offSet[i]和offSet[i+1]为相应的xy偏差
                 for (int i = 2; i < count; i ++)
