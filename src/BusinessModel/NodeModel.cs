@@ -1826,9 +1826,9 @@ namespace Business.BusinessModel
                 Bitmap image;
                 using (MemoryStream ms = new MemoryStream(bytes))
                 {
-                    Bitmap image1 = new Bitmap(ms);
-                    image = (Bitmap)image1.Clone();
-                    image1.Dispose();
+                    Bitmap streamImage = new Bitmap(ms);
+                    image = (Bitmap)streamImage.Clone();
+                    streamImage.Dispose();
                     ms.Close();
                 }
                 return image;
