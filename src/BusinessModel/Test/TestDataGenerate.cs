@@ -318,10 +318,10 @@ namespace Business.BusinessModel.Test
             return name + count;
         }
 
-        public static string GenerateRandomMapName(MMMapType mMMapType)
+        public static string GenerateRandomMapName(MMMapType mapType)
         {
             string name = "新建文件";
-            if (mMMapType == MMMapType.Group)
+            if (mapType == MMMapType.Group)
             {
                 name += "夹";
             }
